@@ -86,8 +86,8 @@ public class BackManager
         return step;
     }
     /// <summary>
-    /// Scans from the newest memento back to key 1, so key 0 is never consulted. It stops at the
-    /// newest memento for the player and returns 0 if that one has no ting cards. The ting array
+    /// Scans from the newest memento back to key 0. It stops at the newest memento for the player
+    /// and returns 0 if that one has no ting cards. The ting array
     /// must hold ting_cnt entries.
     /// </summary>
     public int Get_Previous_Ting(int t_player, int[] ting)
@@ -96,7 +96,7 @@ public class BackManager
         int i, j;
         Memento t_memento;
         int ret = 0;
-        for (i = test_step; i > 0; i--)
+        for (i = test_step; i >= 0; i--)
         {
             if (historyMap.TryGetValue(i, out t_memento))
             {

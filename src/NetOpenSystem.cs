@@ -125,8 +125,8 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		_context.ReplaceNetState(3);//正在连接
 		try{
 
-		int port=8113;
-		string ip="203.0.113.10";
+		int port=ParamService.Instance.Get_Server_Port();
+		string ip=ParamService.Instance.Get_Server_IP();
 		c_socketSend = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		
 		IPEndPoint point = new IPEndPoint(IPAddress.Parse(ip), port);
@@ -194,6 +194,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 				int _t_r=socketServer.Receive(buffer);
 				if(_t_r==0){
 					Debug.Log("receive 000!!!");
+					throw new SocketException();//服务器已关闭连接
 				}
 				// 14-byte packets starting AA 13 00 are dropped before they are logged.
 				if((_t_r==14)&&(buffer[0]==0xaa)&&(buffer[1]==0x13)&&(buffer[2]==0x00)){
