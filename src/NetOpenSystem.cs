@@ -229,6 +229,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 					Debug.Log("收到错误数据包2!!!");
 				}
 				}
+				catch(ThreadAbortException){}// the teardown's abort is no read failure
 				catch
 				{
 					// A read failure sets state 1, so the next Execute tears the connection down

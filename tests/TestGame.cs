@@ -35,6 +35,13 @@ static class TestGame {
         return e;
     }
 
+    /// <summary>A prompt as OutMsgSystem makes one: type 2, an EP_UI id, the seat concerned, Asset "msg".</summary>
+    public static GameEntity Prompt(int id, int seat) {
+        var e = game.CreateEntity();
+        e.AddID(id); e.AddID1(seat); e.isInteractive = true; e.AddType(2); e.AddAsset("msg");
+        return e;
+    }
+
     public static GameEntity[] Owned(int owner) {
         return game.GetEntities().Where(e => e.hasType && e.type.value == 0 && e.cardOwner.value == owner).ToArray();
     }
