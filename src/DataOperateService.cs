@@ -3,7 +3,19 @@
 /// </summary>
 public class DataOperateService
 {
-    public static readonly DataOperateService Instance = new DataOperateService();
+    private static DataOperateService _instance;
+
+    public static DataOperateService Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new DataOperateService();
+            }
+            return _instance;
+        }
+    }
 
     public bool check_grp_exist(int[] grp, int cnt, int value)
     {

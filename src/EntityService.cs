@@ -6,7 +6,19 @@ using System.Linq;
 /// </summary>
 public class EntityService
 {
-    public static readonly EntityService singleton = new EntityService();
+    private static EntityService _instance;
+
+    public static EntityService singleton
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new EntityService();
+            }
+            return _instance;
+        }
+    }
 
     /// <summary>The cards (type 0) of an owner, in entity order.</summary>
     public static IEnumerable<GameEntity> Get_Cards(GameContext context, int owner)

@@ -5,7 +5,19 @@ using System.Linq;
 /// </summary>
 public class ForeCastService
 {
-    public static readonly ForeCastService Instance = new ForeCastService();
+    private static ForeCastService _instance;
+
+    public static ForeCastService Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new ForeCastService();
+            }
+            return _instance;
+        }
+    }
 
     /// <summary>Opens highlight 1 on the seat's forecast cards that complete its hand, closes it on the others.</summary>
     public void Update_Forecast(GameContext context, int player)

@@ -3,7 +3,19 @@
 /// </summary>
 public class MouseService
 {
-    public static readonly MouseService Instance = new MouseService();
+    private static MouseService _instance;
+
+    public static MouseService Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new MouseService();
+            }
+            return _instance;
+        }
+    }
 
     public void msgbox(string text)
     {

@@ -6,7 +6,19 @@ using System.Linq;
 /// </summary>
 public class MsgService
 {
-    public static readonly MsgService Instance = new MsgService();
+    private static MsgService _instance;
+
+    public static MsgService Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new MsgService();
+            }
+            return _instance;
+        }
+    }
 
     /// <summary>
     /// Claims on the card at owner 15 played by curPlayer, one decimal digit each: ones chi (the

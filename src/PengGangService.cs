@@ -7,7 +7,19 @@ using System.Linq;
 /// </summary>
 public class PengGangService
 {
-    public static readonly PengGangService Instance = new PengGangService();
+    private static PengGangService _instance;
+
+    public static PengGangService Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new PengGangService();
+            }
+            return _instance;
+        }
+    }
 
     /// <summary>
     /// Makes the kong of card (with no card, the first option MsgService.gang_ids gives): a

@@ -6,7 +6,19 @@ using System.Collections.Generic;
 /// </summary>
 public class SetPlayTipServer
 {
-    public static readonly SetPlayTipServer Instance = new SetPlayTipServer();
+    private static SetPlayTipServer _instance;
+
+    public static SetPlayTipServer Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new SetPlayTipServer();
+            }
+            return _instance;
+        }
+    }
 
     class Tip { public string text = ""; public int width, height; }
     Dictionary<string, Tip> g_tips = new Dictionary<string, Tip>();
