@@ -10,14 +10,10 @@ public class AnswerTests {
     static string Disp(GameEntity e) => (e.hasOpenCardDisp ? e.openCardDisp.state : -1) + "/" + (e.hasCloseCardDisp ? e.closeCardDisp.state : -1);
     static string Prompts() => string.Join(" ", TestGame.Prompts().Select(p => p.iD.value + "_" + p.iD1.value));
 
-    static void Begin(Action<ParamService> settings = null) {
-        TestGame.Start(settings).ReplaceState(16);
-    }
+    static void Begin(Action<ParamService> settings = null) => TestGame.Start(settings).ReplaceState(16);
 
     // Cards of an owner, ids given in a string, slots 0 on.
-    static GameEntity[] Cards(int owner, string ids) {
-        return ids.Split(' ').Select((id, i) => TestGame.Card(int.Parse(id), owner, i)).ToArray();
-    }
+    static GameEntity[] Cards(int owner, string ids) => ids.Split(' ').Select((id, i) => TestGame.Card(int.Parse(id), owner, i)).ToArray();
 
     // The seat's prompt shows, a click on its view selects it, then state 31 runs.
     static void Answer(int id, int seat) {
@@ -43,19 +39,17 @@ public class AnswerTests {
     public void Pass_drops_the_prompts_of_seats_that_have_not_won_and_closes_highlights_2_and_5() {
         Begin(p => p.Add_HU(3));
         TestGame.Prompt(1, 2); TestGame.Prompt(3, 3);
-        var cards = Cards(3, "4 6 8");
-        cards[0].AddOpenCardDisp(2); cards[1].AddOpenCardDisp(5); cards[2].AddOpenCardDisp(1);
+        var cards = Cards(3, "4 6").Concat(Cards(7, "8")).ToArray();
+        cards[0].AddOpenCardDisp(2); cards[1].AddOpenCardDisp(5); cards[2].AddOpenCardDisp(2);
         Answer(4, 1);
         Assert.Equal(11, game.state.value);
         Assert.Equal("3_3", Prompts());
+        Assert.Equal(1, TestGame.Canvas.transform.childCount);
         Assert.Equal("msg_3_3", TestGame.Canvas.transform.GetChild(0).name);
-        Assert.Equal("0/2 0/5 1/-1", string.Join(" ", cards.Select(Disp)));
+        Assert.Equal("0/2 0/5 0/2", string.Join(" ", cards.Select(Disp)));
     }
 
-    [Theory]
-    [InlineData(0, 10)]
-    [InlineData(1, 20)]
-    [InlineData(2, 51)]
+    [Theory, InlineData(0, 10), InlineData(1, 20), InlineData(2, 51)]
     public void A_single_kong_is_laid_and_the_forecast_updated_by_GangSort(int gangSort, int state1) {
         Begin(p => p.GangSort = gangSort);
         Cards(20, "7"); Cards(16, "7 7");
@@ -96,7 +90,7 @@ public class AnswerTests {
     }
 
     [Fact]
-    public void Win_moves_the_drawn_card_to_the_winner_records_him_and_passes_the_turn_past_him() {
+    public void Win_moves_the_drawn_card_to_the_winner_records_it_and_passes_the_turn_past_it() {
         Begin(p => p.BloodHu = 1);
         var drawn = TestGame.Card(6, 7);
         TestGame.Prompt(4, 1);
@@ -115,8 +109,8 @@ public class AnswerTests {
     public void Flower_swap_sets_aside_a_drawn_cai_card_or_else_the_hands_first() {
         Begin();
         Cards(41, "39");
-        var hand = Cards(3, "36 1 38");
-        var drawn = TestGame.Card(34, 7);
+        Cards(3, "36 1 38");
+        TestGame.Card(34, 7);
         Answer(5, 0);
         Assert.Equal("39:0 34:1", Ids(41));
         Assert.Equal(51, State1.state1.value);
@@ -167,27 +161,26 @@ public class AnswerTests {
 
     [Fact]
     public void Kong_options_are_a_fourth_card_drawn_or_held_and_a_held_card_of_a_peng() {
-        Begin();                                  // the drawn card makes a concealed kong
+        Begin();                  // the drawn card makes a concealed kong
         Cards(3, "5 1 5 5");
         TestGame.Card(5, 7);
         Answer(2, 0);
         Assert.Equal("5:0", Ids(20));
         Assert.Equal("1:0", Ids(3));
-        Begin();                                  // the drawn card goes on its peng
+        Begin();                  // the drawn card goes on its peng
         Cards(20, "9"); Cards(16, "9 9"); Cards(3, "1");
         TestGame.Card(9, 7);
         Answer(2, 0);
         Assert.Equal("9:0 9:1 9:2", Ids(16));
-        Begin();                                  // three held: no kong
-        Cards(3, "5 5 5 1");
+        Begin();                  // three held are no option: the 1s' kong is laid
+        Cards(3, "5 5 5 1 1 1 1");
         TestGame.Card(2, 7);
         Answer(2, 0);
-        Assert.Equal(31, game.state.value);
-        Assert.Empty(TestGame.Owned(16));
+        Assert.Equal("1:0", Ids(20));
     }
 
     [Fact]
-    public void The_forecast_opens_highlight_1_on_completing_cards_closes_it_on_others_and_gives_new_cards_free_slots() {
+    public void Forecast_opens_highlight_1_on_completing_cards_closes_it_on_others_and_slots_new_cards() {
         Begin();
         Cards(3, "1 2 9 9");
         var f = new[] { TestGame.Card(3, 11, 0), TestGame.Card(5, 11, 2), TestGame.Card(0, 11, -1), TestGame.Card(30, 14, -1) };

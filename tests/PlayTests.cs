@@ -60,7 +60,7 @@ public class PlayTests {
 
     [Fact]
     public void State_15_with_claims_shows_a_prompt_per_claim_and_the_pass_prompt_and_plays_the_highest_sound() {
-        // seat 1 (next) holds 3 4 for a run, seat 2 three 5, seat 3 a lone 5 that the card pairs
+        // seat 1 (next) holds ids 2 3 for a run, seat 2 three 4s, seat 3 a lone 4 that the card pairs
         Assert.Equal("0_1 1_2 2_2 3_3 4_1", Play(4, "2 3|4 4 4 30|4"));
         Assert.Equal(16, TestGame.game.state.value);
         Assert.Equal("2/-1 2/-1 2/-1 -1/-1", string.Join(" ", TestGame.Owned(5).Select(Disp)));
@@ -104,7 +104,7 @@ public class PlayTests {
     [Fact]
     public void Chi_is_a_run_in_the_cards_suit_for_the_next_seat_only() {
         Assert.Equal("", Play(27, "28 29||"));   // winds make no run
-        Assert.Equal("", Play(9, "7 8||"));      // 8 9 and the 1 of the next suit
+        Assert.Equal("", Play(9, "7 8||"));      // 9 starts the next suit
         Assert.Equal("", Play(4, "|3 5|3 5"));   // not the next seat
         Assert.Equal("0_1 4_1", Play(4, "5 6||"));
     }
