@@ -194,7 +194,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 				int _t_r=socketServer.Receive(buffer);
 				if(_t_r==0){
 					Debug.Log("receive 000!!!");
-					throw new SocketException();//服务器已关闭连接
+					throw new SocketException();// the server closed the connection: a read failure
 				}
 				// 14-byte packets starting AA 13 00 are dropped before they are logged.
 				if((_t_r==14)&&(buffer[0]==0xaa)&&(buffer[1]==0x13)&&(buffer[2]==0x00)){
