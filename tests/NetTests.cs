@@ -26,12 +26,8 @@ public class NetTests : IDisposable {
 
     // A fresh game as TestGame.Start makes it, against port, recording each netState value.
     void Start(int port, Action<ParamService> settings = null) {
-        TestGame.Start(settings);
-        ParamService.Instance.ServerPort = port;
-        Contexts.sharedInstance = new Contexts();
-        game.GetGroup(GameMatcher.NetState).OnEntityAdded += (g, e, i, c) => { lock (seen) seen.Add(((NetStateComponent)c).value); };
-        Host.Build();
-        Host.Frame();
+        TestGame.Start(p => { p.ServerPort = port; if (settings != null) settings(p); },
+            g => g.GetGroup(GameMatcher.NetState).OnEntityAdded += (_, e, i, c) => { lock (seen) seen.Add(((NetStateComponent)c).value); });
     }
 
     int[] Seen() { lock (seen) return seen.ToArray(); }

@@ -12,13 +12,15 @@ using UnityEngine;
 static class TestGame {
     public static GameContext game { get { return Contexts.sharedInstance.game; } }
 
-    public static GameContext Start(Action<ParamService> settings = null) {
+    /// <summary>settings changes ParamService; watch sees the new game before its first frame.</summary>
+    public static GameContext Start(Action<ParamService> settings = null, Action<GameContext> watch = null) {
         foreach (var t in new[] { typeof(ParamService), typeof(CardPosService), typeof(NetCardServer), typeof(Person23Service), typeof(BackManager) })
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == t))
                 f.SetValue(null, null);
         ParamService.Instance.ServerPort = 1; // nothing listens there: the start's connection fails at once
         if (settings != null) settings(ParamService.Instance);
         Contexts.sharedInstance = new Contexts();
+        if (watch != null) watch(game);
         Host.Build();
         Host.Frame();
         return game;
