@@ -83,15 +83,16 @@ public class MsgService
 
     /// <summary>
     /// Kong options of the seat that drew: an id held four times in the hand and the drawn card
-    /// (concealed kong), or an id held whose peng meld lies at owner 16 + seat, two cards of it
-    /// (added kong). Fills e_gang with the hand and drawn cards of those ids, e_gang_cnt[0] with
-    /// their count, and returns the number of options.
+    /// (concealed kong), or an id held that has a peng meld (Get_Pengs; added kong). Fills e_gang
+    /// with the hand and drawn cards of those ids, e_gang_cnt[0] with their count, and returns the
+    /// number of options.
     /// </summary>
     public int get_touch_gang_cnt(GameEntity[] hand, int hand_cnt, GameEntity drawn,
         int[] meld, int meld_cnt, GameEntity[] e_gang, int[] e_gang_cnt)
     {
         var held = hand.Take(hand_cnt).Concat(new[] { drawn }).ToList();
-        var ids = gang_ids(held.Select(e => e.iD.value), meld.Take(meld_cnt));
+        var ids = gang_ids(held.Select(e => e.iD.value),
+            Get_Pengs(Contexts.sharedInstance.game, drawn.cardOwner.value - 7).Select(e => e.iD.value));
         int n = 0;
         foreach (var e in held.Where(e => ids.Contains(e.iD.value)))
             e_gang[n++] = e;
@@ -100,10 +101,21 @@ public class MsgService
     }
 
     /// <summary>The ids, in id order, that the held cards can make a kong of (see above).</summary>
-    public List<int> gang_ids(IEnumerable<int> held, IEnumerable<int> meld)
+    public List<int> gang_ids(IEnumerable<int> held, IEnumerable<int> peng)
     {
-        return held.Distinct().Where(id => held.Count(h => h == id) >= 4 || meld.Count(m => m == id) == 2)
+        return held.Distinct().Where(id => held.Count(h => h == id) >= 4 || peng.Contains(id))
             .OrderBy(id => id).ToList();
+    }
+
+    /// <summary>
+    /// The seat's peng melds, by their card at owner 20 + seat: its meld slots at owner 16 + seat
+    /// (its iD1 and iD1 + 1) hold its id, and its third slot (iD1 + 2) is still free.
+    /// </summary>
+    public List<GameEntity> Get_Pengs(GameContext context, int player)
+    {
+        var meld = EntityService.Get_Cards(context, 16 + player).ToList();
+        return EntityService.Get_Cards(context, 20 + player).Where(t => !meld.Any(m => m.iD1.value == t.iD1.value + 2)
+            && meld.Count(m => m.iD.value == t.iD.value && (m.iD1.value == t.iD1.value || m.iD1.value == t.iD1.value + 1)) == 2).ToList();
     }
 
     /// <summary>

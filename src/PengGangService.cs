@@ -33,8 +33,8 @@ public class PengGangService
         var held = EntityService.Get_Cards(context, 3 + player).ToList();
         if (drawn != null)
             held.Insert(0, drawn);
-        var ids = MsgService.Instance.gang_ids(held.Select(e => e.iD.value),
-            EntityService.Get_Cards(context, 16 + player).Select(e => e.iD.value));
+        var pengs = MsgService.Instance.Get_Pengs(context, player);
+        var ids = MsgService.Instance.gang_ids(held.Select(e => e.iD.value), pengs.Select(e => e.iD.value));
         if (card < 0 && ids.Count > 0)
             card = ids[0];
         if (!ids.Contains(card))
@@ -54,7 +54,7 @@ public class PengGangService
         }
         else
         {
-            var top = EntityService.Get_Cards(context, 20 + player).First(e => e.iD.value == card);
+            var top = pengs.First(e => e.iD.value == card);
             cards[0].ReplaceID1(top.iD1.value + 2);
             cards[0].ReplaceCardOwner(16 + player);
         }

@@ -7,7 +7,7 @@ public class TitleView : MonoBehaviour {
     void Start () {
         // The title shows the full path of the running executable.
         UnityEngine.UI.Text text = transform.Find("Title").GetComponent<UnityEngine.UI.Text>();
-        string str = Process.GetCurrentProcess().MainModule.FileName;
+        string str = System.Environment.GetCommandLineArgs()[0];
         text.text = str;
         UnityEngine.Debug.Log("str="+str);
     }

@@ -177,6 +177,15 @@ public class AnswerTests {
         TestGame.Card(2, 7);
         Answer(2, 0);
         Assert.Equal("1:0", Ids(20));
+        Begin();                  // two chi melds sharing a 2 are no peng: no option
+        TestGame.Card(2, 20, 0); TestGame.Card(3, 20, 3);
+        foreach (var slot in new[] { 0, 1, 3, 4 }) TestGame.Card(new[] { 0, 1, 0, 1, 2 }[slot], 16, slot);
+        var two = Cards(3, "1")[0];
+        two.AddOpenCardDisp(2);
+        TestGame.Card(27, 7);
+        Answer(2, 0);
+        Assert.Equal("0:0 1:1 1:3 2:4", Ids(16));
+        Assert.Equal("2/-1", Disp(two));   // an option would have closed the highlight
     }
 
     [Fact]

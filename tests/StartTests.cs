@@ -15,7 +15,7 @@ public class StartTests {
         Assert.Contains("Canvas active=True", output);
         Assert.Contains("Title active=True", output);
         // The title shows the running executable's path.
-        Assert.Contains("text=" + System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName, output);
+        Assert.Contains("text=" + System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Table.exe"), output);
         Assert.Contains("GameController active=True", output);
     }
 

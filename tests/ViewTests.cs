@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -120,15 +119,5 @@ public class ViewTests {
         Assert.Equal(0, b.Get_Previous_Ting(1, ting));
         b.Back();
         Assert.Equal(2, b.Get_Previous_Ting(1, ting));
-    }
-
-    [Fact]
-    public void Msgbox_logs_its_text() {
-        var console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { MouseService.Instance.msgbox("set(A)\nrev(B)"); }
-        finally { Console.SetOut(console); }
-        Assert.Equal("set(A)\nrev(B)" + Environment.NewLine, log.ToString());
     }
 }

@@ -57,14 +57,15 @@ static class CardServer {
 
     static readonly byte[] END = { 0xf5, 0x88, 0x07 };
 
-    // One client: the registration request, then a reply to each 15-byte get-card request.
+    // One client: the registration request, then a reply to each 15-byte get-card request; each deal
+    // goes to the client once, then "no data" until a new deal is made.
     static void Serve(object o) {
         Socket s = (Socket)o;
         string who = s.RemoteEndPoint.ToString();
         Console.WriteLine(who + " connected");
         try {
             s.Send(Packet(0xaa, 0xdd, 2, own_id ?? Encoding.ASCII.GetBytes("00000000"), END));
-            byte[] req = new byte[15];
+            byte[] req = new byte[15], sent = null;
             while (true) {
                 for (int n = 0; n < 15; ) { int r = s.Receive(req, n, 15 - n, SocketFlags.None); if (r == 0) throw new SocketException(); n += r; }
                 byte[] id = new byte[8];
@@ -73,6 +74,7 @@ static class CardServer {
                 if (req[0] == 0xbb && req[1] == 0xcc && req[2] == 0 && req[3] == 3) { Console.WriteLine(who + " registered, id " + sid); continue; }
                 if (req[0] != 0xbb || req[1] != 0xcc || req[2] != 0 || req[3] != 6) { Console.WriteLine(who + " unknown packet " + BitConverter.ToString(req)); continue; }
                 byte[] d = deal, body = END;
+                if (d == sent) d = null; else sent = d;
                 if (d != null) {
                     body = new byte[4 + d.Length + 1];
                     body[0] = 0xaa; body[1] = 0x13; body[2] = 0; body[3] = 0xff;
