@@ -84,6 +84,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 			if (r_thread != null)
 			{ 
 			   r_thread.Abort();
+			   r_thread.Join();// the receiver has ended before the socket is closed and the state set
            	} 
 			// Clearing tmr also ends thread_send, whose wait loop spins until tmr is null.
 			if((timer_send != null)&&(timer_send.tmr != null))
@@ -147,8 +148,11 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		}
 		catch{
 			// Any failure in creating the socket, parsing the address, connecting or starting the
-			// threads ends in state 5.
+			// threads closes the socket and ends in state 5.
 			Debug.Log("服务器启动失败...");
+			if(c_socketSend!=null)
+				c_socketSend.Close();
+			c_socketSend=null;
             _context.ReplaceNetState(5);//连接失败
 			
 		}
@@ -174,7 +178,10 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
     private void CheckSend(object state)
     {
         TimerExampleState s = (TimerExampleState)state;
+        try{
         send_get_card();
+        }
+        catch{}// a send on a lost or closed connection: the receiver reports the loss
     }
 
     /// <summary>
@@ -473,7 +480,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 	/// </summary>
 	void AnalysisNetData(byte []buffer)
 	{
-		 if((buffer[0]!=0xaa)&&(buffer[1]!=0x13)&&(buffer[2]!=0x00)){//包头错误
+		 if((buffer[0]!=0xaa)||(buffer[1]!=0x13)||(buffer[2]!=0x00)){//包头错误
 		 		Debug.Log("Net head error!!!!");
              return;
 		 	}    
@@ -547,7 +554,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		int we=ParamService.Instance.Get_West_Cnt();
 		int no=ParamService.Instance.Get_North_Cnt();
 
-		// Four per-seat counts follow the ID terminator.
+		// Four per-seat counts (East, South, West, North) follow the ID terminator.
 		int [] t_flag = new int[4];
 		t_flag[0] = buffer[pos];
 		pos++;
@@ -559,7 +566,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		pos++;
 
 		if(  (eee_flag == 0)
-			&&(t_flag[0]!=ea) && (t_flag[1]!=no) && (t_flag[2]!=we) && (t_flag[3]!=so) )
+			&&((t_flag[0]!=ea) || (t_flag[1]!=so) || (t_flag[2]!=we) || (t_flag[3]!=no)) )
 		{
 			Debug.Log("Net card num error!!!!");
 			return;
@@ -1025,7 +1032,8 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 
 	/// <summary>
 	/// Needs the trailer F5 88 07 at bytes 12 to 14 after the sender's 8-byte ID. The answer is BB
-	/// CC 00, command 3, the own product ID, then the same trailer.
+	/// CC 00, command 3, the own product ID, then the same trailer. No answer is sent when the own
+	/// product ID is not 8 characters.
 	/// </summary>
 	void register_client(byte []t_buffer)
 	{
@@ -1058,6 +1066,8 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		t_buffer_t[pos]=(byte)3;//发送搜索数据包
 		pos++;
 		byte []t_own_user=get_user();
+		if(t_own_user==null)
+			return;
 		for(i=0;i<8;i++){
 			t_buffer_t[pos]=t_own_user[i];
 			pos++;

@@ -75,8 +75,7 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
             return;
         }
 
-        // The panel is created before validation, so a rejected network payload leaves it open
-        // without cards.
+        // The panel is created before validation, so a rejected network payload closes it again.
         _context.CreateEntity().AddAsset("Update");
         if (_context.state.value == 93)
         {
@@ -101,11 +100,13 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
             int update_cnt = NetCardServer.Instance.get_update_data(update_data);
             if (update_cnt <= 0)
             {
+                close_update();
                 return;
             }
-            // The payload must hold exactly one entry per card; otherwise no cards are shown.
+            // The payload must hold exactly one entry per card.
             if (ParamService.Instance.Get_Card_cnt() != update_cnt)
             {
+                close_update();
                 return;
             }
             for (int i = 0; i < update_cnt; i++)

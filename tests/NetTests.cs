@@ -109,7 +109,6 @@ public class NetTests : IDisposable {
     // The socket's peer closes it (a read timeout fails), and netState ends at end.
     void EndsAt(int end, Socket s) {
         while (s.Receive(new byte[100]) > 0) { }
-        Thread.Sleep(200); // the receiver thread, ending, could set a state late
         TestGame.Frames(2);
         Assert.True(end == game.netState.value, string.Join(",", Seen()));
     }
@@ -207,26 +206,46 @@ public class NetTests : IDisposable {
         EndsAt(10, s);
     }
 
-    [Fact]
-    public void Quitting_the_program_tears_the_connection_down_and_the_process_exits() {
-        var srv = new Server(this, "--no-deal");
-        // Table.exe reads Resources/ beside it: a copy whose Param.txt names the server's port.
-        string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), dir = Path.GetTempPath() + "NetTests" + srv.port;
+    // Table.exe started against port. It reads Resources/ beside it: a copy whose Param.txt names the
+    // port, without Table.exe.config, so an exception on a worker thread ends it.
+    Process Table(int port) {
+        string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), dir = Path.GetTempPath() + "NetTests" + port;
         foreach (var f in Directory.GetFiles(bin + "/Resources", "*", SearchOption.AllDirectories).Concat(new[] { bin + "/Table.exe" })) {
             Directory.CreateDirectory(Path.GetDirectoryName(dir + f.Substring(bin.Length)));
             File.Copy(f, dir + f.Substring(bin.Length));
         }
         cleanup.Add(() => Directory.Delete(dir, true));
-        File.WriteAllText(dir + "/Resources/Param.txt", File.ReadAllText(bin + "/Resources/Param.txt").Replace("ServerPort=8113", "ServerPort=" + srv.port));
-
+        File.WriteAllText(dir + "/Resources/Param.txt", File.ReadAllText(bin + "/Resources/Param.txt").Replace("ServerPort=8113", "ServerPort=" + port));
         var p = TestGame.Run(dir + "/Table.exe", "");
+        cleanup.Add(() => { if (!p.HasExited) p.Kill(); });
+        return p;
+    }
+
+    [Fact]
+    public void Quitting_the_program_tears_the_connection_down_and_the_process_exits() {
+        var srv = new Server(this, "--no-deal");
+        var p = Table(srv.port);
         Assert.True(Until(() => srv.Log.Contains("registered, id TABLE001")), srv.Log);
         p.StandardInput.Close();
-        cleanup.Add(() => { if (!p.HasExited) p.Kill(); });
         Assert.True(p.WaitForExit(10000));
         string output = p.StandardOutput.ReadToEnd();
         Assert.Equal(0, p.ExitCode);
         Assert.Contains("连接成功!", output); // the connection is logged
         Assert.True(Until(() => srv.Log.Contains("disconnected")), srv.Log);
+    }
+
+    [Fact]
+    public void A_get_card_request_on_a_reset_connection_does_not_end_the_program() {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        cleanup.Add(l.Stop);
+        var p = Table(((IPEndPoint)l.LocalEndpoint).Port);
+        var s = Accept(l);
+        s.LingerState = new LingerOption(true, 0);
+        s.Close(); // no input, so no frame tears down before the first request (1 s)
+        Assert.False(p.WaitForExit(2000));
+        p.StandardInput.Close();
+        Assert.True(p.WaitForExit(10000));
+        Assert.Equal(0, p.ExitCode);
     }
 }

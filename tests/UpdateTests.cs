@@ -101,15 +101,20 @@ public class UpdateTests {
     }
 
     [Fact]
-    public void State_94_shows_the_next_deal_and_no_slots_for_a_wrong_count() {
+    public void State_94_shows_the_next_deal_and_a_wrong_count_closes_the_panel() {
         foreach (int cnt in new[] { 12, 11, 0 }) {
-            Desk();
+            var game = Desk();
             if (cnt > 0) NetCardServer.Instance.add_data(Enumerable.Range(20, cnt).ToArray(), cnt);
             Go(94);
+            if (cnt < 12) {
+                Assert.Equal(0, Canvas.childCount);
+                Assert.Equal(23, game.state.value);
+                continue;
+            }
             Assert.True(Part("UpdateNext").activeSelf);
             Assert.False(Part("UpdateCur").activeSelf);
-            Assert.Equal(cnt == 12 ? 12 : 0, Slots());
-            if (cnt == 12) Assert.Equal("Card_Code1_31", Tile(11));
+            Assert.Equal(12, Slots());
+            Assert.Equal("Card_Code1_31", Tile(11));
         }
     }
 
