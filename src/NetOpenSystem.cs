@@ -18,7 +18,7 @@ using Entitas;
 public class NetOpenSystem : ReactiveSystem<GameEntity> {
     
     readonly GameContext _context;
-	readonly Contexts _context1;
+	readonly Contexts _contexts;
 
     Thread r_thread;
 	Socket c_socketSend;
@@ -33,7 +33,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 
     public NetOpenSystem(Contexts contexts) : base(contexts.game) {
         _context = contexts.game;
-		_context1=contexts;
+		_contexts=contexts;
 
 		device_id[0]=0;
 		device_id[1]=0;

@@ -9,12 +9,12 @@ using UnityEngine;
 public class OutMaSystem : ReactiveSystem<GameEntity> {
 
     readonly GameContext _context;
-	readonly Contexts _context1;
+	readonly Contexts _contexts;
 
     public OutMaSystem(Contexts contexts) : base(contexts.game) {
 
         _context = contexts.game;
-		_context1=contexts;
+		_contexts=contexts;
 
     }
 

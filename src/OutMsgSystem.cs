@@ -7,12 +7,12 @@ using UnityEngine;
 public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
 
     readonly GameContext _context;
-	readonly Contexts _context1;
+	readonly Contexts _contexts;
 
     public OutMsgSystem(Contexts contexts) : base(contexts.game) {
 
         _context = contexts.game;
-		_context1=contexts;
+		_contexts=contexts;
 
     }
 

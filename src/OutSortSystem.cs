@@ -7,14 +7,14 @@ using UnityEngine;
 public class OutSortSystem : ReactiveSystem<GameEntity> {
 
     readonly GameContext _context;
-	readonly Contexts _context1;
+	readonly Contexts _contexts;
 
     private readonly EntityService entityService = EntityService.singleton;
 
     public OutSortSystem(Contexts contexts) : base(contexts.game) {
 
         _context = contexts.game;
-		_context1=contexts;
+		_contexts=contexts;
 
     }
 
