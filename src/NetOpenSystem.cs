@@ -23,8 +23,8 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
     Thread r_thread;
 	Socket c_socketSend;
 	Thread s_thread_timer;
-    TimerExampleState  timer_send;
-    private class TimerExampleState
+    SendTimerState  timer_send;
+    private class SendTimerState
       {
           public int counter = 0;
           public System.Threading.Timer tmr;
@@ -165,7 +165,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 	/// </summary>
 	void thread_send()
     {               
-        timer_send = new TimerExampleState();
+        timer_send = new SendTimerState();
         System.Threading.Timer t = new System.Threading.Timer(new TimerCallback(CheckSend), timer_send, 1000, 5000);
         timer_send.tmr = t;
         while (timer_send.tmr != null)
@@ -177,7 +177,6 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 
     private void CheckSend(object state)
     {
-        TimerExampleState s = (TimerExampleState)state;
         try{
         send_get_card();
         }
@@ -198,19 +197,19 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 				
 				byte []buffer=new byte[1024*1024*3];
 				try{
-				int _t_r=socketServer.Receive(buffer);
-				if(_t_r==0){
+				int recv_len=socketServer.Receive(buffer);
+				if(recv_len==0){
 					Debug.Log("receive 000!!!");
 					throw new SocketException();// the server closed the connection: a read failure
 				}
 				// 14-byte packets starting AA 13 00 are dropped before they are logged.
-				if((_t_r==14)&&(buffer[0]==0xaa)&&(buffer[1]==0x13)&&(buffer[2]==0x00)){
+				if((recv_len==14)&&(buffer[0]==0xaa)&&(buffer[1]==0x13)&&(buffer[2]==0x00)){
 					continue;
 				}
 				
-				Debug.Log("len="+_t_r);
+				Debug.Log("len="+recv_len);
 				string t_strr="";
-				for(int i=0;i<_t_r;i++)
+				for(int i=0;i<recv_len;i++)
 				    {
 				        t_strr += buffer[i].ToString("X2");
 				    }
@@ -308,7 +307,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		pos++;
 		t_buffer_t[pos]=0;
 		pos++;
-		t_buffer_t[pos]=(byte)6;//命令数据包
+		t_buffer_t[pos]=6;//命令数据包
 		pos++;
 		for(int i=0;i<8;i++){
 			t_buffer_t[pos]=t_user[i];
@@ -1063,7 +1062,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		pos++;
 		t_buffer_t[pos]=0;
 		pos++;
-		t_buffer_t[pos]=(byte)3;//发送搜索数据包
+		t_buffer_t[pos]=3;//发送搜索数据包
 		pos++;
 		byte []t_own_user=get_user();
 		if(t_own_user==null)
@@ -1103,8 +1102,6 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 	/// </summary>
 	byte [] get_user()
 	{
-		byte [] t_user=new byte[8];
-		
 		String s_device = ParamService.Instance.Get_Product_ID();
 		if(s_device.Length!=8)//设备号长度不对，返回无效数据
 			return null;
