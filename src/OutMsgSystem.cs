@@ -25,7 +25,7 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
     }
 
     protected override void Execute(List<GameEntity> entities) {
-    	bool isCardSort=false;
+    	bool out_found=false;
 		GameEntity o_entity=null;
 		int hasmsg;
 		int next_player;
@@ -35,12 +35,12 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
 		foreach (var e in _context.GetEntities().Where(e => (e.hasType)&&(e.type.value==0)
 						&&(e.cardOwner.value==15))) {
             o_entity=e;
-			isCardSort=true;
+			out_found=true;
 			break;
         }
 		
 		//继续完成牌的移动
-		if(isCardSort==false){
+		if(out_found==false){
             _context.ReplaceState(15);//继续移动实体
 			return;
 		}
@@ -81,7 +81,7 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
 				t_player=i;
 				// A win creates one message per winning player; only the first of them can carry
 				// isCardSort.
-				if(i==3)
+				if(i==(int)EP_UI.EUI_HU)
 				{
 					int []t_op_player=CardPosService.Instance.Get_Hu_Player_Id();
 					int op_cnt=CardPosService.Instance.Get_Hu_Player_Cnt();
@@ -116,7 +116,7 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
                     o_entity.AddType(2);
                     o_entity.AddAsset("msg");
 					//电脑打出的牌，手上不移动其它牌，碰杠栏相应的第一张牌打开
-					if((i==1)||(i==2))
+					if((i==(int)EP_UI.EUI_PENG)||(i==(int)EP_UI.EUI_GANG))
 					{
 						disp_peng_gang_rect(CardPosService.Instance.Get_Player_Id(t_player),t_out);
 					}
@@ -126,11 +126,11 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
         }
 		
 
-        // A message with ID 4 for the next player is always added after the claim messages.
+        // A pass prompt (EUI_GUO) for the next player is always added after the claim messages.
         next_player = _context.curPlayer.player_id;
         next_player=EntityService.singleton.Get_Next_Player(next_player);
         o_entity = _context.CreateEntity();
-        o_entity.AddID(4);
+        o_entity.AddID((int)EP_UI.EUI_GUO);
         o_entity.AddID1(next_player);
         o_entity.AddPosition(new IntVector2(ConstData.MO_X[next_player], ConstData.MO_Y[next_player]));
         o_entity.isInteractive = true;
@@ -138,7 +138,7 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
         o_entity.AddAsset("msg");
 			
 
-		player_sound(t_first);
+		play_sound(t_first);
 			
 
 					
@@ -208,7 +208,7 @@ public class OutMsgSystem : ReactiveSystem<GameEntity> {//出牌类型的牌
     /// Needs a "Sound" object with audio_ctr, looked up on every call. Values outside 0 to 3 play
     /// nothing.
     /// </summary>
-    void player_sound(int sound_id)
+    void play_sound(int sound_id)
     {
         audio_ctr aud=GameObject.Find("Sound").GetComponent<audio_ctr>();
 
