@@ -33,7 +33,7 @@ public class OutSortSystem : ReactiveSystem<GameEntity> {
         int hand_zhang;
         hand_zhang = ParamService.Instance.Get_Hand_Zhang();
         // The current player must own at most Get_Hand_Zhang cards, the size of temp.
-        int[] sort = new int[hand_zhang];
+        int[] sort;
         GameEntity[] temp = new GameEntity[hand_zhang];
 
 		bool need_exchange=false;

@@ -40,7 +40,7 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
         ITouchMsg touch_msg = null;
         if (ParamService.Instance.Get_East_North() == 1)
         {
-            touch_msg = new LangMsg();
+            touch_msg = new LiangMsg();
         }
         MsgFlow msg_flow = new MsgFlow(touch_msg);
         msg_flow.accept_msg(_context);
@@ -323,10 +323,10 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
             GameEntity msg_entity = null;
             // The player must hold at most Get_Hand_Zhang() cards at owner 3 + player, or the fill
             // below throws IndexOutOfRangeException.
-            GameEntity[] peng_card = new GameEntity[hand_total];
-            int peng_card_cnt = 0;
-            int[] alone_card = new int[hand_total];
-            int alone_card_cnt = 0;
+            GameEntity[] hand_card = new GameEntity[hand_total];
+            int hand_card_cnt = 0;
+            int[] meld_card = new int[hand_total];
+            int meld_card_cnt = 0;
             int t_player = _context.curPlayer.player_id;
             foreach (var e in _context.GetEntities().Where((e) =>
             {
@@ -334,16 +334,16 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
                     && e.cardOwner.value == 3 + t_player;
             }))
             {
-                peng_card[peng_card_cnt++] = e;
+                hand_card[hand_card_cnt++] = e;
             }
-            alone_card_cnt = 0;
+            meld_card_cnt = 0;
             foreach (var e in _context.GetEntities().Where((e) =>
             {
                 return e.hasType && e.type.value == 0
                 && e.cardOwner.value == 16 + t_player;
             }))
             {
-                alone_card[alone_card_cnt++] = e.iD.value;
+                meld_card[meld_card_cnt++] = e.iD.value;
             }
             foreach (var e in _context.GetEntities().Where((e) =>
             {
@@ -359,9 +359,9 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
                 return 0;
             }
             return MsgService.Instance.get_touch_gang_cnt(
-                peng_card, peng_card_cnt,
+                hand_card, hand_card_cnt,
                 msg_entity,
-                alone_card, alone_card_cnt,
+                meld_card, meld_card_cnt,
                 e_gang, e_gang_cnt);
 
 
@@ -474,7 +474,7 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
             GameEntity[] cur_entity = new GameEntity[hand_zhang];
             int cur_entity_cnt = 0;
             GameEntity change_entity = null;
-            int[] eSortIndex = new int[hand_zhang];
+            int[] eSortIndex;
           
             foreach (var e in _context.GetEntities().Where((e) =>
             {
@@ -539,7 +539,7 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
     /// <summary>
     /// Adds handling for the dragon-show prompt (EUI_LIANG) only.
     /// </summary>
-    private class LangMsg : MsgFun, ITouchMsg
+    private class LiangMsg : MsgFun, ITouchMsg
     {
         public void do_touch_msg(GameContext _context, GameEntity t_entity)
         {
@@ -589,7 +589,7 @@ public class TouchMsgSystem : ReactiveSystem<GameEntity>
             int liang_card_total = 5, hand_card_cnt = 0, liang_card_cnt = 0;
             GameEntity[] other_entity = new GameEntity[hand_zhang];                   
             GameEntity[] liang_entity = new GameEntity[liang_card_total];       
-            int[] eSortIndex = new int[hand_zhang];
+            int[] eSortIndex;
             int i, liang_id;
 
             GameEntity peng_entity = null;
