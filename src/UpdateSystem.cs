@@ -28,11 +28,11 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
 
     protected override bool Filter(GameEntity entity)
     {
-        if (entity.state.value == 93 || entity.state.value == 94)
+        if (entity.state.value == StateEnt.StateUpdateCur || entity.state.value == StateEnt.StateUpdateNext)
         {
             return true;
         }
-        if (entity.state.value == 95 || entity.state.value == 96)
+        if (entity.state.value == 95 || entity.state.value == StateEnt.StateUpdateNextDone)
         {
             return true;
         }
@@ -62,7 +62,7 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
             close_update();
             return;
         }
-        if (_context.state.value == 95 || _context.state.value == 96)
+        if (_context.state.value == 95 || _context.state.value == StateEnt.StateUpdateNextDone)
         {
             if (_context.state.value == 95)
             {
@@ -77,7 +77,7 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
 
         // The panel is created before validation, so a rejected network payload closes it again.
         _context.CreateEntity().AddAsset("Update");
-        if (_context.state.value == 93)
+        if (_context.state.value == StateEnt.StateUpdateCur)
         {
             foreach (var e in _context.GetEntities().Where((e) =>
             {
@@ -94,7 +94,7 @@ public class UpdateSystem : ReactiveSystem<GameEntity>
                 update_entity.AddAsset("UpdateCard");
             }
         }
-        else if (_context.state.value == 94)
+        else if (_context.state.value == StateEnt.StateUpdateNext)
         {
             int[] update_data = new int[200];
             int update_cnt = NetCardServer.Instance.get_update_data(update_data);
