@@ -84,7 +84,7 @@ public class TingView : MonoBehaviour ,IView, IDestroyedListener
 
         float loc_x, loc_y;
         Vector3 Pos;
-        int wan = this.g_entity.iD1.value;
+        int slot = this.g_entity.iD1.value;
 
         // Seat 0 grows right, 1 grows up and turns 90°, 2 grows left, and 3 grows down and turns
         // -90°. Any other value keeps the prefab position.
@@ -93,14 +93,14 @@ public class TingView : MonoBehaviour ,IView, IDestroyedListener
             case 0:
                 loc_x = start_x1;
                 loc_y = start_y1;
-                loc_x  += g_width/100 * wan;
+                loc_x  += g_width/100 * slot;
                 Pos = new Vector3(loc_x, loc_y, 10);
                 this.transform.localPosition = Pos;
                 break;
             case 1:
                 loc_x = start_x2;
                 loc_y = start_y2;
-                loc_y += g_width/100 * wan;
+                loc_y += g_width/100 * slot;
                 Pos = new Vector3(loc_x, loc_y, 10);
                 this.transform.localPosition = Pos;
                 // Rotate is relative, so this assumes an unrotated transform.
@@ -109,14 +109,14 @@ public class TingView : MonoBehaviour ,IView, IDestroyedListener
             case 2:
                 loc_x = start_x3;
                 loc_y = start_y3;
-                loc_x  -= g_width/100 * wan;
+                loc_x  -= g_width/100 * slot;
                 Pos = new Vector3(loc_x, loc_y, 10);
                 this.transform.localPosition = Pos;
                 break;
             case 3:
                 loc_x = start_x4;
                 loc_y = start_y4;
-                loc_y -= g_width/100 * wan;
+                loc_y -= g_width/100 * slot;
                 Pos = new Vector3(loc_x, loc_y, 10);
                 this.transform.localPosition = Pos;
                 this.transform.Rotate(new Vector3(0,0,-90));

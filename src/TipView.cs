@@ -64,11 +64,11 @@ IPointerExitHandler {
             {
                 x = x - width;
             }
-            else if (!bout_x & bout_y)
+            else if (!bout_x && bout_y)
             {
                 y = y - height;
             }
-            else if(bout_x & bout_y)
+            else if(bout_x && bout_y)
             {
                 x = x - width;
                 y = y - height;

@@ -127,11 +127,11 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
         float start_x4 = -364.8f;  //画面左家（03）的位置
         float start_y4 = 238.2f;
 
-        // Tiles stack in pairs: wan_cnt/2 is the column along the edge, and odd indices shift one
-        // tile height across it. E.g. wan_cnt 5 gives column 2, second row.
+        // Tiles stack in pairs: dir_idx/2 is the column along the edge, and odd indices shift one
+        // tile height across it. E.g. dir_idx 5 gives column 2, second row.
         float loc_x, loc_y;
         int id = CardPosService.Instance.Get_Guo_Dir(this.g_entity.iD1.value);
-        int wan_cnt = CardPosService.Instance.Get_Guo_ADir_idx(this.g_entity.iD1.value);
+        int dir_idx = CardPosService.Instance.Get_Guo_ADir_idx(this.g_entity.iD1.value);
         Vector3 Pos;
         Text txt = this.transform.GetComponentInChildren<Text>();
 
@@ -139,13 +139,12 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
         {
             loc_x = start_x1;
             loc_y = start_y1;
-            // For this seat the row comes from the parity of iD1 rather than wan_cnt.
+            // For this seat the row comes from the parity of iD1 rather than dir_idx.
             if(this.g_entity.iD1.value%2 !=0)
             {
                 loc_y += this.g_height;
             }
-            int temp = wan_cnt/2;
-            loc_x += this.g_width * temp;
+            loc_x += this.g_width * (dir_idx/2);
             Pos = new Vector3(loc_x, loc_y, 0);
             this.transform.localPosition = Pos;
         }
@@ -153,12 +152,11 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
         {
             loc_x = start_x2;
             loc_y = start_y2;
-            if(wan_cnt%2 != 0)
+            if(dir_idx%2 != 0)
             {
                 loc_x -= this.g_height;
             }
-            int temp = wan_cnt/2;
-            loc_y += this.g_width * temp;
+            loc_y += this.g_width * (dir_idx/2);
             Pos = new Vector3(loc_x, loc_y, 0);
             this.transform.localPosition = Pos;
             this.transform.Rotate(new Vector3(0,0,90));
@@ -169,12 +167,11 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
         {
             loc_x = start_x3;
             loc_y = start_y3;
-            if(wan_cnt%2 != 0)
+            if(dir_idx%2 != 0)
             {
                 loc_y -= this.g_height;
             }
-            int temp = wan_cnt/2;
-            loc_x -= this.g_width * temp;
+            loc_x -= this.g_width * (dir_idx/2);
             Pos = new Vector3(loc_x, loc_y, 0);
             this.transform.localPosition = Pos;
         }
@@ -182,12 +179,11 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
         {
             loc_x = start_x4;
             loc_y = start_y4;
-            if(wan_cnt%2 != 0)
+            if(dir_idx%2 != 0)
             {
                 loc_x += this.g_height;
             }
-            int temp = wan_cnt/2;
-            loc_y -= g_width * temp;
+            loc_y -= g_width * (dir_idx/2);
             Pos = new Vector3(loc_x, loc_y, 0);
             this.transform.localPosition = Pos;
             this.transform.Rotate(new Vector3(0,0,-90));
@@ -214,7 +210,7 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
             {
                 // Digits 1–9 map to codes 0–8, letters go through the pin, sou and dong tables,
                 // and other keys do nothing.
-                if((int) kcode >= (int)KeyCode.Alpha1 && (int) kcode <= (int)KeyCode.Alpha9)
+                if(kcode >= KeyCode.Alpha1 && kcode <= KeyCode.Alpha9)
                 {
                     this.update_wan(kcode);
                 }
@@ -244,23 +240,22 @@ public class UpdateCardView : MonoBehaviour ,IView, IDestroyedListener
     {
         // The three tables share no keys, so the order they are tried in does not change the
         // result.
-        int wan = -1;
-        wan = get_pin(keyCode);
-        if(wan < 0)
+        int card = get_pin(keyCode);
+        if(card < 0)
         {
-            wan = get_sou(keyCode);
+            card = get_sou(keyCode);
         }
-        if(wan< 0)
+        if(card< 0)
         {
-            wan = get_dong(keyCode);
+            card = get_dong(keyCode);
         }
         
-        if(wan < 0)
+        if(card < 0)
         {
             return;
         }
-        this.g_entity.iD.value = wan;
-        change_Card(wan);
+        this.g_entity.iD.value = card;
+        change_Card(card);
     }
 
     /// <summary>
