@@ -208,12 +208,12 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 				}
 				
 				Debug.Log("len="+recv_len);
-				string t_strr="";
+				string t_str="";
 				for(int i=0;i<recv_len;i++)
 				    {
-				        t_strr += buffer[i].ToString("X2");
+				        t_str += buffer[i].ToString("X2");
 				    }
-				Debug.Log("服务器打印：" + socketServer.RemoteEndPoint +":"+t_strr);
+				Debug.Log("服务器打印：" + socketServer.RemoteEndPoint +":"+t_str);
 
 				// AA DD 00 with command 2 is a registration request, and BB CC 00 is a card reply.
 				// Any other header is logged and ignored.
@@ -597,8 +597,8 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 			t_real_order[3]=so;
 			}
 
-		int cnt1 =  ParamService.Instance.Get_Card_cnt(); //开发环境统计牌数量
-		int []t_n_buffer=new int[cnt1];
+		int t_total =  ParamService.Instance.Get_Card_cnt(); //开发环境统计牌数量
+		int []t_n_buffer=new int[t_total];
 
 		
 		cnt=0;
@@ -624,7 +624,7 @@ public class NetOpenSystem : ReactiveSystem<GameEntity> {
 		Debug.Log("card="+t_str);
 		
 		
-		if(cnt!=cnt1)
+		if(cnt!=t_total)
 		{
 			Debug.Log("Net card total error!!!!");
 			return;
